@@ -200,7 +200,7 @@ namespace XYform
             try
             {
 
-                socket.Connect(IPAddress.Parse("192.168.100.1"), 9876);
+                socket.Connect(IPAddress.Parse(Properties.Settings.Default.DeviceAddress), 9876);
 
                 this.display.Text = "Pripojeno!";
                 this.display.Text += Environment.NewLine;

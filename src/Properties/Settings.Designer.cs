@@ -12,5 +12,14 @@ namespace XYform.Properties {
                 return defaultInstance;
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("192.168.100.1")]
+        public string DeviceAddress {
+            get {
+                return ((string)(this["DeviceAddress"]));
+            }
+        }
     }
 }
