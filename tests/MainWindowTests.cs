@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -220,7 +221,10 @@ namespace XYform.Tests
             answers.Enqueue(target);
             Plot.ContextMenu.MenuItems.Cast<MenuItem>().Single(m => m.Text == "Save").PerformClick();
             using (var image = Image.FromFile(target))
+            {
+                Assert.Equal(ImageFormat.Png.Guid, image.RawFormat.Guid);
                 Assert.Equal(Plot.Size, image.Size);
+            }
         }
     }
 }

@@ -66,13 +66,13 @@ namespace System.Windows.Forms.DataVisualization.Charting
 
             using (var grid = new Pen(Color.Gray))
             {
-                grid.DashStyle = ax.MajorGrid.LineDashStyle == ChartDashStyle.Dot ? DashStyle.Dot : DashStyle.Solid;
+                grid.DashStyle = Dash(ax);
                 foreach (double v in Ticks(ax))
                 {
                     g.DrawLine(grid, px(v), plot.Top, px(v), plot.Bottom);
                     DrawText(g, Label(v), Color.Black, px(v), plot.Bottom + 8);
                 }
-                grid.DashStyle = ay.MajorGrid.LineDashStyle == ChartDashStyle.Dot ? DashStyle.Dot : DashStyle.Solid;
+                grid.DashStyle = Dash(ay);
                 foreach (double v in Ticks(ay))
                 {
                     g.DrawLine(grid, plot.Left, py(v), plot.Right, py(v));
@@ -108,6 +108,11 @@ namespace System.Windows.Forms.DataVisualization.Charting
                     }
                 }
             g.ResetClip();
+        }
+
+        static DashStyle Dash(Axis axis)
+        {
+            return axis.MajorGrid.LineDashStyle == ChartDashStyle.Dot ? DashStyle.Dot : DashStyle.Solid;
         }
 
         static double[] Ticks(Axis axis)
