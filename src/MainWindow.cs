@@ -41,6 +41,7 @@ namespace XYform
         private byte[] bytesReceived = new byte[256];
         private string dat2;
         private string dat;
+        private string rest = "";
         private int bytes = 0;
         private string[] pos;
         private string[] resultString;
@@ -127,7 +128,11 @@ namespace XYform
                 // NUL characters are removed before splitting on CR, so they never reach the
                 // display, the file or the parser.
                 dat2 = Regex.Replace(dat, @"\0", "");
-                pos = dat2.Split('\r');
+                // The piece after the last CR is not complete yet: it waits for the next read,
+                // so a record split between two reads is handled whole.
+                pos = (rest + dat2).Split('\r');
+                rest = pos[pos.Length - 1];
+                Array.Resize(ref pos, pos.Length - 1);
 
 
 
@@ -149,24 +154,27 @@ namespace XYform
                             if (line[0] == 'X')
                             {
                                 // Token 1 is read as X and token 3 as Y. Regex.Split keeps empty
-                                // tokens, so a doubled space would shift these indices.
+                                // tokens, so a doubled space would shift these indices. A line
+                                // without two numbers there is shown and logged, not plotted.
                                 resultString = Regex.Split(line, @" ");
-                                x = float.Parse(resultString[1], CultureInfo.InvariantCulture);
-                                y = float.Parse(resultString[3], CultureInfo.InvariantCulture);
+                                if (resultString.Length > 3
+                                    && float.TryParse(resultString[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out x)
+                                    && float.TryParse(resultString[3], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out y))
+                                {
 
+                                    //nastaveni osy na display
+                                    if (x > graph_XY.ChartAreas[0].AxisX.Maximum) { graph_XY.ChartAreas[0].AxisX.Maximum = Math.Round(x + 0.25 * x, 1); };
+                                    // When a point leaves the view, the limit moves 25% past it and is
+                                    // rounded to 0.1. For example, x = 0.9 gives 1.125, so the limit
+                                    // becomes 1.1, and x = -0.9 gives -1.1. The limits only grow until
+                                    // Reset.
+                                    if (x < graph_XY.ChartAreas[0].AxisX.Minimum) { graph_XY.ChartAreas[0].AxisX.Minimum = Math.Round(x + 0.25 * x, 1); };
+                                    if (y > graph_XY.ChartAreas[0].AxisY.Maximum) { graph_XY.ChartAreas[0].AxisY.Maximum = Math.Round(y + 0.25 * y, 1); };
+                                    if (y < graph_XY.ChartAreas[0].AxisY.Minimum) { graph_XY.ChartAreas[0].AxisY.Minimum = Math.Round(y + 0.25 * y, 1); };
 
-                                //nastaveni osy na display
-                                if (x > graph_XY.ChartAreas[0].AxisX.Maximum) { graph_XY.ChartAreas[0].AxisX.Maximum = Math.Round(x + 0.25 * x, 1); };
-                                // When a point leaves the view, the limit moves 25% past it and is
-                                // rounded to 0.1. For example, x = 0.9 gives 1.125, so the limit
-                                // becomes 1.1, and x = -0.9 gives -1.1. The limits only grow until
-                                // Reset.
-                                if (x < graph_XY.ChartAreas[0].AxisX.Minimum) { graph_XY.ChartAreas[0].AxisX.Minimum = Math.Round(x + 0.25 * x, 1); };
-                                if (y > graph_XY.ChartAreas[0].AxisY.Maximum) { graph_XY.ChartAreas[0].AxisY.Maximum = Math.Round(y + 0.25 * y, 1); };
-                                if (y < graph_XY.ChartAreas[0].AxisY.Minimum) { graph_XY.ChartAreas[0].AxisY.Minimum = Math.Round(y + 0.25 * y, 1); };
-
-                                // zapsani souradnic do grafu
-                                this.seriesXY.Points.AddXY(x, y);
+                                    // zapsani souradnic do grafu
+                                    this.seriesXY.Points.AddXY(x, y);
+                                }
 
 
                             }

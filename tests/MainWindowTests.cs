@@ -178,6 +178,12 @@ namespace XYform.Tests
             Assert.Equal(3, Plot.Series["posXY"].Points.Count);
             // x = 0.9 -> 1.125 -> 1.1; y = -0.9 -> -1.125 -> -1.1
             Assert.Equal(new[] { -0.4, 1.1, -1.1, 0.4 }, new[] { AxisX.Minimum, AxisX.Maximum, AxisY.Minimum, AxisY.Maximum });
+
+            // zaznam rozdeleny mezi dve cteni se vykresli cely; radek s chybnym cislem se nevykresli
+            device.Send(Encoding.ASCII.GetBytes("next\n\rX 0.2000 Y 0.3"));
+            Wait(() => Display.Contains("next"));
+            Send("000 A 30.0\n\rX 0.1000 Y 0.2O00 A 40.0\n\r");
+            Assert.Equal(4, Plot.Series["posXY"].Points.Count);
         }
 
         [Fact]
