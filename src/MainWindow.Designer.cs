@@ -10,6 +10,13 @@ namespace XYform
             {
                 components.Dispose();
             }
+            if (disposing)
+            {
+                //uzavreni souboru mereni a socketu pri zavreni okna
+                Timer1.Stop();
+                file.Dispose();
+                socket.Close();
+            }
             base.Dispose(disposing);
         }
 

@@ -184,6 +184,9 @@ namespace XYform.Tests
             Wait(() => Display.Contains("next"));
             Send("000 A 30.0\n\rX 0.1000 Y 0.2O00 A 40.0\n\r");
             Assert.Equal(4, Plot.Series["posXY"].Points.Count);
+            // zavreni okna behem mereni necha prijata data v souboru behu
+            window.Close();
+            Assert.Contains("X 0.2000 Y 0.3000 A 30.0\n", File.ReadAllText(Directory.GetFiles(Path.Combine(folder, "log")).Single()));
         }
 
         [Fact]
