@@ -238,8 +238,9 @@ namespace XYform
 
                 // The file name is the local time to the minute. A second start within the same
                 // minute appends to the same file.
-                path = DateTime.Now.ToString("hh-mm_dd-MM-yyyy", CultureInfo.InvariantCulture);
+                path = DateTime.Now.ToString("HH-mm_dd-MM-yyyy", CultureInfo.InvariantCulture);
                 path += ".txt";
+                file.Dispose();
                 file = new StreamWriter(path, true); // zapsani prichozich dat do souboru
                 measurerun = true;
 
