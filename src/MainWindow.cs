@@ -123,7 +123,7 @@ namespace XYform
             {
                 // A tick reads at most 256 bytes. At a 40 ms interval that is about 25 reads per
                 // second.
-                bytes = socket.Receive(bytesReceived, bytesReceived.Length, 0);
+                bytes = socket.Receive(bytesReceived, bytesReceived.Length, SocketFlags.None);
                 dat = Encoding.ASCII.GetString(bytesReceived, 0, bytes);
                 // NUL characters are removed before splitting on CR, so they never reach the
                 // display, the file or the parser.
