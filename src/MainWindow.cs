@@ -219,7 +219,7 @@ namespace XYform
             catch (Exception ex)
             {
                 // If connecting fails, the timer stays stopped and Start and Reset stay disabled.
-                MessageBox.Show(ex.Message.ToString(), "Chyba site", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show(ex.Message, "Chyba site", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
 
         }
@@ -276,11 +276,11 @@ namespace XYform
                         {
                             // File.Copy does not overwrite, so an existing target raises an error
                             // that is shown below.
-                            File.Copy(path, save.FileName.ToString());
+                            File.Copy(path, save.FileName);
                         }
                         catch (Exception ex)
                         {
-                            MessageBox.Show(ex.Message.ToString(), "Chyba ulozeni", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                            MessageBox.Show(ex.Message, "Chyba ulozeni", MessageBoxButtons.OK, MessageBoxIcon.Error);
                         }
                     }
                 }
